@@ -3,7 +3,7 @@ using System.Data;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using TellaVexLibrary;
+using CeaseFireLibrary;
 
 public partial class Menu_EmployeeWiseModulePermission : System.Web.UI.Page
 {

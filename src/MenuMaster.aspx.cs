@@ -1,11 +1,12 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Text;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
-using TellaVexLibrary;
+using CeaseFireLibrary;
 
 public partial class Menu_MenuMaster : System.Web.UI.Page
 {
@@ -449,6 +450,13 @@ public partial class Menu_MenuMaster : System.Web.UI.Page
         {
             MessageBox.Show(Message.MessageType.Error, ex.Message);
         }
+    }
+    // ace_Menu's ServiceMethod: the names of the menus of the project in contextKey that start with prefixText, at most count.
+    [System.Web.Services.WebMethod]
+    public static string[] GetMenuList(string prefixText, int count, string contextKey)
+    {
+        DataRow[] foundRows = InformationManager.GetMenuMaster().Tables[0].Select("[Project Name] = '" + contextKey.Replace("'", "''") + "' and [Menu Name] like '" + EscapeLikeValue(prefixText) + "%'");
+        return foundRows.Take(count).Select(row => row["Menu Name"].ToString()).ToArray();
     }
     protected void ddlProjectName_SelectedIndexChanged(object sender, EventArgs e)
     {
