@@ -36,6 +36,9 @@ namespace CeaseFireLibrary
             response.ContentType = "application/vnd.ms-excel";
             response.AddHeader("Content-Disposition", "attachment; filename=" + fileName + ".xls");
             response.Write(sb.ToString());
+            response.Flush();
+            // Where Mono's End does not abort the page, nothing the page renders after this is sent.
+            response.SuppressContent = true;
             response.End();
         }
     }

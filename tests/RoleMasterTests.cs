@@ -10,6 +10,7 @@ public class RoleMasterTests(Site site)
         var browser = Browser.SignIn(site, "RoleMaster.aspx");
         browser.Post("htmlSave", ("txtRoleName", name), ("txtDescription", "clerks"), ("chkIsDefaultRole", isDefault ? "on" : null));
         Assert.Equal("Record added successfully !", browser.Message);
+        browser.Post("btnSearch", ("txtSearch", name));
         return browser;
     }
 
@@ -28,7 +29,7 @@ public class RoleMasterTests(Site site)
     [Fact]
     public void OnlyOneRoleIsTheDefaultButTheDefaultRoleItselfCanBeUpdated()
     {
-        string first = Site.NewName("DEFAULT"), second = Site.NewName("OTHER");
+        string first = Site.NewName("DEFAULT"), second = first + "X";
         var browser = WithRole(first, isDefault: true);
         browser.Post("htmlSave", ("txtRoleName", second), ("chkIsDefaultRole", "on"));
         Assert.Equal("Default Role is already assigned with other role !", browser.Message);
@@ -44,7 +45,7 @@ public class RoleMasterTests(Site site)
     [Fact]
     public void EditedRoleIsUpdated()
     {
-        string name = Site.NewName("EDIT"), renamed = Site.NewName("RENAMED");
+        string name = Site.NewName("EDIT"), renamed = name + "X";
         var browser = WithRole(name);
         browser.Post(browser.Link(name, "Edit"));
         Assert.Equal(name, browser.Value("txtRoleName"));
@@ -83,8 +84,8 @@ public class RoleMasterTests(Site site)
     public void SearchAndExportKeepToRolesStartingWithTheText()
     {
         string name = Site.NewName("FIND"), other = Site.NewName("MISS");
-        var browser = WithRole(name);
-        browser.Post("htmlSave", ("txtRoleName", other));
+        var browser = WithRole(other);
+        browser.Post("htmlSave", ("txtRoleName", name));
         browser.Post("btnSearch", ("txtSearch", name[..8].ToLower()));
         Assert.NotEqual("", browser.Row(name));
         Assert.Equal("", browser.Row(other));
