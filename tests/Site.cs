@@ -113,6 +113,7 @@ public sealed class Browser
         }
         foreach (Match select in Regex.Matches(Html, "<select [^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
         {
+            if (select.Value.Substring(0, select.Value.IndexOf('>')).Contains("disabled=")) continue;
             Match option = Regex.Match(select.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
             if (!option.Success) option = Regex.Match(select.Groups[2].Value, "<option value=\"([^\"]*)\"");
             form[select.Groups[1].Value] = WebUtility.HtmlDecode(option.Groups[1].Value);
