@@ -9,13 +9,14 @@ public class PermissionTests(Site site)
     private string[] AddMenus(string project)
     {
         string prefix = Site.NewName("Perm");
+        string[] names = { prefix + "A", prefix + "B", prefix + "C" };
         var browser = Browser.SignIn(site, "MenuMaster.aspx");
         browser.Post("ddlProjectName", ("ddlProjectName", project));
-        foreach (string name in new[] { prefix + "A", prefix + "B", prefix + "C" })
+        foreach (string name in names)
         {
             browser.Post("htmlSave", ("ddlProjectName", project), ("txtMenuName", name), ("txtDisplayOrder", "1"));
         }
-        return new[] { prefix + "A", prefix + "B", prefix + "C" };
+        return names;
     }
 
     private Browser RoleMenus(string role)
