@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
@@ -240,17 +241,13 @@ public partial class Menu_EmployeeWiseModulePermission : System.Web.UI.Page
                     txtEmployeeName.Focus();
                     return;
                 }
-                if (!TransactionManager.DeleteEmployeeWiseMenuMapping(employeeID))
-                {
-                    MessageBox.Show(Message.MessageType.Error, "Error in deleting previous mapping !");
-                    return;
-                }
                 Guid menuID = Guid.Empty;
                 Label lblMenuID, lblMenuName;
 
                 Guid encodeBy = SessionManager.EmployeeID;
                 DateTime encodeDate = System.DateTime.Now;
                 bool flag = false;
+                List<Guid> menuIDs = new List<Guid>();
                 foreach (GridViewRow gvr in grdMenu.Rows)
                 {
                     CheckBox chk = (CheckBox)gvr.FindControl("chkSelectMenu");
@@ -265,12 +262,21 @@ public partial class Menu_EmployeeWiseModulePermission : System.Web.UI.Page
                             MessageBox.Show(Message.MessageType.Error, "Error in getting id of: " + lblMenuName.Text + " !");
                             return;
                         }
-                        TransactionManager.SaveEmployeeWiseMenuMapping(employeeID, menuID, encodeBy, encodeDate);
+                        menuIDs.Add(menuID);
                         flag = true;
                     }
                 }
                 if (flag)
                 {
+                    if (!TransactionManager.DeleteEmployeeWiseMenuMapping(employeeID))
+                    {
+                        MessageBox.Show(Message.MessageType.Error, "Error in deleting previous mapping !");
+                        return;
+                    }
+                    foreach (Guid mappedMenuID in menuIDs)
+                    {
+                        TransactionManager.SaveEmployeeWiseMenuMapping(employeeID, mappedMenuID, encodeBy, encodeDate);
+                    }
                     MessageBox.Show(Message.MessageType.Success, "Record added successfully !");
                     ClearControl();
                 }

@@ -414,7 +414,7 @@ public partial class Menu_MenuMaster : System.Web.UI.Page
     {
         try
         {
-            DataTable dt = null;
+            DataTable dt = vsMasterDataSet.Tables[0].Clone();
             if (!string.IsNullOrEmpty(txtSearch.Text))
             {
                 DataRow[] foundRows = vsMasterDataSet.Tables[0].Select("[Menu Name] like '" + EscapeLikeValue(txtSearch.Text) + "%'");

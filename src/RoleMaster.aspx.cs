@@ -386,7 +386,7 @@ public partial class Menu_RoleMaster : System.Web.UI.Page
     }
     protected void lnkExport_Click(object sender, EventArgs e)
     {
-        DataTable dt = null;
+        DataTable dt = vsMasterDataSet.Tables[0].Clone();
         if (!string.IsNullOrEmpty(txtSearch.Text))
         {
             DataRow[] dr = vsMasterDataSet.Tables[0].Select("[Role Name] like '" + EscapeLikeValue(txtSearch.Text) + "%'");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -231,17 +232,12 @@ public partial class Menu_RoleWiseModulePermission : System.Web.UI.Page
                     return;
                 }
 
-                if (!TransactionManager.DeleteRoleWiseMenuMapping(roleID))
-                {
-                    MessageBox.Show(Message.MessageType.Error, "Error in deleting previous mapping !");
-                    return;
-                }
-
                 Guid menuID = Guid.Empty;
                 Label lblMenuID, lblMenuName;
                 Guid UserID = SessionManager.EmployeeID;
                 DateTime currDateTime = DateTime.Now;
                 bool mappedFlag = false;
+                List<Guid> menuIDs = new List<Guid>();
                 foreach (GridViewRow row in grdMenu.Rows)
                 {
                     CheckBox chkSelect = (CheckBox)row.FindControl("chkSelectMenu");
@@ -255,12 +251,21 @@ public partial class Menu_RoleWiseModulePermission : System.Web.UI.Page
                             MessageBox.Show(Message.MessageType.Error, "Error in getting id of: " + lblMenuName.Text + " !");
                             return;
                         }
-                        TransactionManager.SaveRoleWiseMenuMapping(roleID, menuID, UserID, currDateTime);
+                        menuIDs.Add(menuID);
                         mappedFlag = true;
                     }
                 }
                 if (mappedFlag)
                 {
+                    if (!TransactionManager.DeleteRoleWiseMenuMapping(roleID))
+                    {
+                        MessageBox.Show(Message.MessageType.Error, "Error in deleting previous mapping !");
+                        return;
+                    }
+                    foreach (Guid mappedMenuID in menuIDs)
+                    {
+                        TransactionManager.SaveRoleWiseMenuMapping(roleID, mappedMenuID, UserID, currDateTime);
+                    }
                     MessageBox.Show(Message.MessageType.Success, "Record Save Successfully !");                    
                     ClearControl();
                 }

@@ -54,14 +54,18 @@ public class PermissionTests(Site site)
     }
 
     [Fact]
-    public void SavingARoleWithNoMenuPickedIsRefused()
+    public void SavingARoleWithNoMenuPickedIsRefusedAndKeepsItsMenus()
     {
-        AddMenus("HR");
+        string[] menus = AddMenus("HR");
         string role = Site.NewName("EMPTY");
         WithRole(role);
         var browser = RoleMenus(role);
-        browser.Post("btnSave");
+        browser.Post("btnSave", (browser.CheckBox(menus[0]), "on"));
+        browser = RoleMenus(role);
+        browser.Post("btnSave", (browser.CheckBox(menus[0]), null));
         Assert.Equal("Please select menu !", browser.Message);
+
+        Assert.True(RoleMenus(role).IsChecked(menus[0]));
     }
 
     [Fact]
@@ -99,6 +103,12 @@ public class PermissionTests(Site site)
         Assert.True(browser.IsChecked(menus[0]));
         Assert.False(browser.IsChecked(menus[1]));
         Assert.True(browser.IsChecked(menus[2]));
+
+        browser.Post("btnSave", (browser.CheckBox(menus[0]), null), (browser.CheckBox(menus[2]), null));
+        Assert.Equal("Please select menu !", browser.Message);
+        browser.Post("btnProcessRole", ("txtOfficeName", "HEAD OFFICE"), ("txtEmployeeName", code));
+        browser.Post("btnProcessProject", (browser.CheckBox("INVENTORY"), "on"));
+        Assert.True(browser.IsChecked(menus[0]));
     }
 
     [Fact]

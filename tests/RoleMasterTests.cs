@@ -95,5 +95,10 @@ public class RoleMasterTests(Site site)
         Assert.Contains($"<td>1</td>", browser.Html);
         Assert.Contains($"<td>{name}</td>", browser.Html);
         Assert.DoesNotContain(other, browser.Html);
+
+        browser = Browser.SignIn(site, "RoleMaster.aspx");
+        browser.Post("lnkExport", ("txtSearch", name + "X"));
+        Assert.Contains("<th>Role Name</th>", browser.Html);
+        Assert.DoesNotContain("<td>", browser.Html);
     }
 }
