@@ -292,9 +292,9 @@ public partial class Menu_MenuMaster : System.Web.UI.Page
 
                 if (commandName == "Delete")
                 {
-                    Guid employeeID = new Guid(e.CommandArgument.ToString());
+                    Guid menuID = new Guid(e.CommandArgument.ToString());
                     DataRow row = TransactionManager.CreateDataRow("MenuMaster");
-                    row["MenuID"] = employeeID;
+                    row["MenuID"] = menuID;
                     bool flag = TransactionManager.Delete(row, "MenuMaster");
                     if (flag)
                     {
