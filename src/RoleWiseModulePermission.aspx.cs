@@ -145,25 +145,25 @@ public partial class Menu_RoleWiseModulePermission : System.Web.UI.Page
                 MessageBox.Show(Message.MessageType.Error, "Invalid Role. Please try again !");
                 return;
             }
-            string moduleIDList = string.Empty;
+            string selectedProject = string.Empty;
             foreach (GridViewRow row in grdProject.Rows)
             {
                 CheckBox chkSelect = (CheckBox)row.FindControl("chkSelectProject");
-                Label lblModuleID = (Label)row.FindControl("lblProjectName");
+                Label lblProjectName = (Label)row.FindControl("lblProjectName");
                 if (chkSelect.Checked)
                 {
-                    if (!string.IsNullOrEmpty(moduleIDList))
+                    if (!string.IsNullOrEmpty(selectedProject))
                     {
-                        moduleIDList = moduleIDList + "," + lblModuleID.Text;
+                        selectedProject = selectedProject + "," + lblProjectName.Text;
                     }
                     else
                     {
-                        moduleIDList = lblModuleID.Text;
+                        selectedProject = lblProjectName.Text;
                     }
                 }
             }
             tblMenu.Visible = false;
-            DataSet ds = InformationManager.GetMenuListForRoleMapping(moduleIDList, roleID);
+            DataSet ds = InformationManager.GetMenuListForRoleMapping(selectedProject, roleID);
             if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
             {
                 grdMenu.DataSource = ds;
