@@ -190,7 +190,7 @@ public partial class Menu_EmployeeWiseModulePermission : System.Web.UI.Page
     {
         if (e.Row.RowType == DataControlRowType.Header || e.Row.RowType == DataControlRowType.DataRow)
         {
-            //================FormID in grdMenu
+            //================MenuID in grdMenu
             e.Row.Cells[2].Visible = false;
         }
     }
